@@ -104,6 +104,11 @@ namespace WelroDor
             ComPort = Port;
             try
             {
+                serialPort.BaudRate = BaudRate;
+                serialPort.Parity = Parity;
+                serialPort.StopBits = StopBits;
+                serialPort.DataBits = DataBits;
+                serialPort.Handshake = Handshake;
                 serialPort.Open();
                 IsError = false;
                 IsOpen = true;

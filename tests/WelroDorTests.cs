@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Threading;
 using Xunit;
 
@@ -34,6 +35,20 @@ namespace WelroDor.Tests
             Socat.StandardInput.WriteLine("second");
             Assert.Equal("second", Port.ReadLine());
             Assert.False(Port.IsError);
+        }
+
+        [Fact]
+        public void OpenHandsTheLineSettingsToThePort()
+        {
+            using Process Socat = Device(out string Link);
+            WelroDor Port = new WelroDor { BaudRate = 19200, Parity = Parity.Even, StopBits = StopBits.Two, DataBits = 7, Handshake = Handshake.XOnXOff };
+            Port.Open(Link);
+            Assert.False(Port.IsError);
+            Assert.Equal(19200, Port.serialPort.BaudRate);
+            Assert.Equal(Parity.Even, Port.serialPort.Parity);
+            Assert.Equal(StopBits.Two, Port.serialPort.StopBits);
+            Assert.Equal(7, Port.serialPort.DataBits);
+            Assert.Equal(Handshake.XOnXOff, Port.serialPort.Handshake);
         }
 
         [Fact]
