@@ -80,6 +80,7 @@ namespace WelroDor
         public WelroDor(string ComPort)
         {
             serialPort = new SerialPort(ComPort);
+            this.ComPort = ComPort;
             BaudRate = 9600;
             Parity = Parity.None;
             StopBits = StopBits.One;

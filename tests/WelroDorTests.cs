@@ -38,6 +38,15 @@ namespace WelroDor.Tests
         }
 
         [Fact]
+        public void ReadsFromThePortItWasCreatedFor()
+        {
+            using Process Socat = Device(out string Link);
+            WelroDor Port = new WelroDor(Link);
+            Socat.StandardInput.WriteLine("line");
+            Assert.Equal("line", Port.ReadLine());
+        }
+
+        [Fact]
         public void OpenHandsTheLineSettingsToThePort()
         {
             using Process Socat = Device(out string Link);
