@@ -135,8 +135,9 @@ namespace WelroDor
                 if (string.IsNullOrEmpty(ComPort))
                 {
                     Close();
-                    // This returns the message text, not device data, and IsError is left
-                    // unchanged.
+                    // This returns the message text, not device data, so IsError is set as Open does.
+                    IsError = true;
+                    ErrorMessage = "Port cannot empty !";
                     return "Port cannot empty !";
                 }
                 Open(ComPort);
@@ -166,10 +167,10 @@ namespace WelroDor
 
         public void Close()
         {
-            // Close sets IsClosed but leaves IsOpen unchanged.
             if (IsOpen)
             {
                 serialPort?.Close();
+                IsOpen = false;
                 IsClosed = true;
             }
             else

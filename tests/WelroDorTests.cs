@@ -65,12 +65,17 @@ namespace WelroDor.Tests
         {
             using Process Socat = Device(out string Link);
             WelroDor Port = new WelroDor();
+            Assert.Equal("Port cannot empty !", Port.ReadLine());
+            Assert.True(Port.IsError);
+            Assert.Equal("Port cannot empty !", Port.ErrorMessage);
+
             Port.Open(Link);
             Port.serialPort.ReadTimeout = 100;
             Assert.Equal("", Port.ReadLine());
             Assert.True(Port.IsError);
             Assert.True(Port.serialPort.IsOpen);
             Port.Close();
+            Assert.False(Port.IsOpen);
 
             // Opening and closing clears IsError, so that the failure below is seen.
             Port.Open(Link);
