@@ -100,11 +100,11 @@ namespace WelroDor
                 ErrorMessage = "Port cannot empty !";
                 return;
             }
-            serialPort.PortName = Port;
-            // The name is kept so that ReadLine can reopen the port after each read closes it.
-            ComPort = Port;
             try
             {
+                serialPort.PortName = Port;
+                // The name is kept so that ReadLine can reopen the port after each read closes it.
+                ComPort = Port;
                 serialPort.BaudRate = BaudRate;
                 serialPort.Parity = Parity;
                 serialPort.StopBits = StopBits;
@@ -141,6 +141,11 @@ namespace WelroDor
                     return "Port cannot empty !";
                 }
                 Open(ComPort);
+                // A failed reopen keeps Open's error instead of reading from the closed port.
+                if (IsError)
+                {
+                    return Response;
+                }
             }
             try
             {
